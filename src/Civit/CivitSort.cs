@@ -1,0 +1,9 @@
+namespace Elnebex.Lib.Civit
+{
+    public enum CivitSort
+    {
+        HighestRated,
+        MostDownloaded,
+        Newest,
+    }
+}

@@ -1,0 +1,7 @@
+namespace Elnebex.Lib.Objects.Functions;
+
+[Flags]
+public enum TypeFlags
+{
+    RangeSelect = 1,
+}

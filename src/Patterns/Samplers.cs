@@ -1,0 +1,8 @@
+namespace Elnebex.Lib.Patterns;
+
+public enum Samplers
+{
+    dpm,
+    ddim,
+    k_lms,
+}

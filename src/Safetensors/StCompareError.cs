@@ -1,0 +1,7 @@
+namespace Elnebex.Lib.Safetensors;
+
+public enum StCompareError
+{
+    UnexpectedTensorKeys,
+    TensorMismatch,
+}
