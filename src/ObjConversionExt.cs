@@ -18,10 +18,10 @@ public static class ObjConversionExt
                 continue;
             }
 
-            var value = Convert.ToString(property.GetValue(obj), CultureInfo.InvariantCulture);
+            var value = property.GetValue(obj);
             if (value != null)
             {
-                dict[property.Name] = value;
+                dict[property.Name] = Convert.ToString(value, CultureInfo.InvariantCulture)!;
             }
         }
 
