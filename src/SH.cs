@@ -6,7 +6,7 @@ namespace Elnebex.Lib;
 public static class SH
 {
     // Initialization for Stacking Hash.
-    private const string Init = "<INIT_VECTOR_BASE64>";
+    private const string Init = "feUo8J4XDF7WhvnCFJgNz6s53gBBwRp/mtoCkRkkf8M8B5xFd2flLl/Qt1ag2i6Hz1r95aicxTlluQrsJs+Uug==";
 
     /// <summary>
     /// The result depends on the input's SHA-512, on the nonce and on Init. Changing Init or the
