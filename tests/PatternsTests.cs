@@ -1,6 +1,7 @@
 using Elnebex.Lib.Patterns;
 using Microsoft.AspNetCore.Http;
 using SixLabors.ImageSharp;
+using SixLabors.ImageSharp.Diagnostics;
 using SixLabors.ImageSharp.PixelFormats;
 
 namespace Elnebex.Lib.Tests;
@@ -82,6 +83,7 @@ public class PatternsTests
     [Fact]
     public void Upscale_LimitsSizeAndFreeTier()
     {
+        var undisposed = MemoryDiagnostics.TotalUndisposedAllocationCount;
         Assert.False(new Upscale { image = Png(2049, 8) }.Validate());
 
         var request = new Upscale { image = Png(768, 768) };
@@ -91,6 +93,7 @@ public class PatternsTests
         Assert.Empty(request.Trim());
 
         Assert.False(new Upscale { image = Png(769, 8) }.SetFree());
+        Assert.Equal(undisposed, MemoryDiagnostics.TotalUndisposedAllocationCount);
     }
 
     [Fact]

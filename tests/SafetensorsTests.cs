@@ -25,6 +25,9 @@ public class SafetensorsTests
         Assert.Equal(new[] { "a", "b" }, header.Tensors.Keys.Order());
         Assert.Equal(new[] { 2, 3 }, header.Tensors["a"].Shape);
         Assert.Equal(10, header.CountParameters());
+
+        var large = await Read("""{"w":{"dtype":"F32","shape":[1000000000],"data_offsets":[0,4000000000]}}""");
+        Assert.Equal(4000000000L, large.Tensors["w"].Offsets[1]);
     }
 
     [Fact]

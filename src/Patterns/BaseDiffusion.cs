@@ -53,9 +53,10 @@ public abstract class BaseDiffusion : BasePattern, IApiInput
 
     public static Image LoadClampedImage(IFormFile file) {
         // The format is detected from the content; a non-image upload throws here.
-        var image = Image.Load(file.OpenReadStream());
+        using var stream = file.OpenReadStream();
+        using var loaded = Image.Load(stream);
         // Converts to 8-bit RGB, dropping any alpha channel.
-        image = image.CloneAs<SixLabors.ImageSharp.PixelFormats.Rgb24>();
+        var image = loaded.CloneAs<SixLabors.ImageSharp.PixelFormats.Rgb24>();
         var dim = image.Size();
         if (dim.Width > MaxResolution || dim.Height > MaxResolution)
         {
@@ -94,7 +95,7 @@ public abstract class BaseDiffusion : BasePattern, IApiInput
     // return the provided file contents, but adjusted for maximum clamping
     public static string Image2Base64(IFormFile imgFile)
     {
-        var image = LoadClampedImage(imgFile);
+        using var image = LoadClampedImage(imgFile);
         var stream = new MemoryStream();
         IImageEncoder encoder = new PngEncoder() { ColorType = PngColorType.Rgb };
         image.Save(stream, encoder);

@@ -43,7 +43,7 @@ public class Image2Image: BaseDiffusion, IApiInput
     /// </summary>
     public override long ComputeCost()
     {
-        var image = LoadClampedImage(init_image);
+        using var image = LoadClampedImage(init_image);
         int w = image.Width;
         int h = image.Height;
 
@@ -56,7 +56,7 @@ public class Image2Image: BaseDiffusion, IApiInput
         // false.
         steps = FreeSteps;
         // w and h must be of dimension 512 or smaller
-        Image image = LoadClampedImage(init_image);
+        using Image image = LoadClampedImage(init_image);
         // Checks the clamped size; inputs above 1024 shrink to 1024 and still fail.
         if (image.Width > 512 || image.Height > 512) {
             return false;
@@ -69,7 +69,7 @@ public class Image2Image: BaseDiffusion, IApiInput
         // Excludes the upload fields and substitutes the clamped dimensions so downstream sees the
         // size actually sent.
         var dict = this.ObjToDict(new[] { "init_image", "mask_image" });
-        var img = LoadClampedImage(init_image);
+        using var img = LoadClampedImage(init_image);
         dict["width"] = img.Width.ToString();
         dict["height"] = img.Height.ToString();
         return dict;

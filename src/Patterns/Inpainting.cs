@@ -65,8 +65,8 @@ namespace Elnebex.Lib.Patterns
             
             // Both images go through the same clamping, so the size check compares the dimensions
             // the job will actually use, not the raw upload sizes.
-            var init = LoadClampedImage(init_image);
-            var mask = LoadClampedImage(mask_image);
+            using var init = LoadClampedImage(init_image);
+            using var mask = LoadClampedImage(mask_image);
             // Mismatched origin and mask sizes reject the request outright instead of resizing
             // either image.
             if (init.Width != mask.Width || init.Height != mask.Height)
@@ -80,7 +80,7 @@ namespace Elnebex.Lib.Patterns
         {
             // Cost is priced on the clamped origin size, since inpainting output matches the
             // origin image. The upscale factor defaults to 1 when unset.
-            var init = LoadClampedImage(init_image);
+            using var init = LoadClampedImage(init_image);
             return Elnebex.Func.CostFunctions.ComputeDiffusionUpscaleCost(init.Width, init.Height, steps, upscale ?? 1);
         }
 
@@ -96,7 +96,7 @@ namespace Elnebex.Lib.Patterns
             // Free jobs always run exactly 16 steps, even if fewer were requested.
             steps = MAX_INPAINTING_FREE_STEPS;
 
-            var init = LoadClampedImage(init_image);
+            using var init = LoadClampedImage(init_image);
             // Each side is limited to 512 (the square root of 512*512), so a 600x300 image is
             // refused even though its pixel count is under the limit.
             if (init.Width > (int)Math.Sqrt(MAX_INPAINTING_FREE_PIXELS) || init.Height > (int)Math.Sqrt(MAX_INPAINTING_FREE_PIXELS))
@@ -115,7 +115,7 @@ namespace Elnebex.Lib.Patterns
 
             // The image files are left out of the dictionary and replaced by their clamped
             // dimensions.
-            var init = LoadClampedImage(init_image);
+            using var init = LoadClampedImage(init_image);
             dict["width"] = init.Width.ToString();
             dict["height"] = init.Height.ToString();
             return dict;

@@ -24,7 +24,8 @@ namespace Elnebex.Lib.Patterns
         /// </summary>
         public bool Validate()
         {
-            var img = SixLabors.ImageSharp.Image.Load(image.OpenReadStream());
+            using var stream = image.OpenReadStream();
+            using var img = SixLabors.ImageSharp.Image.Load(stream);
             // max 2048x2048
             if (img.Width > 2048 || img.Height > 2048)
                 return false;
@@ -34,7 +35,8 @@ namespace Elnebex.Lib.Patterns
 
         public long ComputeCost()
         {
-            var img = SixLabors.ImageSharp.Image.Load(image.OpenReadStream());
+            using var stream = image.OpenReadStream();
+            using var img = SixLabors.ImageSharp.Image.Load(stream);
 
             // The cost is based on the input size with a fixed factor of 2.
             return CostFunctions.ComputeUpscaleCost(img.Width, img.Height, 2);
@@ -43,7 +45,8 @@ namespace Elnebex.Lib.Patterns
         public bool SetFree()
         {
             // The free tier allows at most 768 on each side, well below the 2048 paid limit.
-            var img = SixLabors.ImageSharp.Image.Load(image.OpenReadStream());
+            using var stream = image.OpenReadStream();
+            using var img = SixLabors.ImageSharp.Image.Load(stream);
             // must be at most 768x768 to use upscaler for free:
             if (img.Width > 768 || img.Height > 768)
                 return false;

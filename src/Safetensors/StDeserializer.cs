@@ -27,7 +27,7 @@ public static class StDeserializer
             // size bytes should contain json string header
             byte[] jsonBytes = new byte[size];
             await ReadAtLeast(self, jsonBytes, ct);
-            JsonObject? jsonObject = JsonSerializer.Deserialize<JsonObject>(jsonBytes);
+            JsonObject jsonObject = JsonSerializer.Deserialize<JsonObject>(jsonBytes) ?? throw new JsonException();
             StHeader header = new StHeader
             {
                 Tensors = new Dictionary<string, StTensorDef>(),
@@ -36,8 +36,6 @@ public static class StDeserializer
             };
 
 
-            // A JSON "null" document leaves jsonObject null and this loop throws a
-            // NullReferenceException, not InvalidJson.
             foreach (var (key, node) in jsonObject)
             {
                 string keyname = key;

@@ -9,7 +9,7 @@ public class StTensorDef
     [JsonPropertyName("shape")]
     public int[] Shape { get; set; }
     [JsonPropertyName("data_offsets")]
-    public int[] Offsets { get; set; }
+    public long[] Offsets { get; set; }
 
     public override string ToString() => $"TensorDef(DType={DType}, " +
                                                 $"Shape=({string.Join(",", Shape)}), " +

@@ -16,9 +16,8 @@ public class StUtils
             {
                 if (headerValidator(header))
                 {
-                    await header.WriteOriginalBytesAsync(output);
-                    // These copies do not pass ct, so cancellation does not stop them.
-                    await input.CopyToAsync(output);
+                    await header.WriteOriginalBytesAsync(output, ct);
+                    await input.CopyToAsync(output, ct);
                     return true;
                 }
                 return false;
