@@ -4,6 +4,7 @@ using Elnebex.Lib.Types;
 
 namespace Elnebex.Lib.Tests;
 
+[Collection("Console")]
 public class HelpersTests
 {
     [Fact]

@@ -2,6 +2,7 @@ using Elnebex.Web.Client.ProcessingTasks;
 
 namespace Elnebex.Lib.Tests;
 
+[Collection("Console")]
 public class RetrierTests
 {
     /// <summary>
