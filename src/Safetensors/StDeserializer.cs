@@ -19,7 +19,7 @@ public static class StDeserializer
             ulong size = await ReadSize(self, ct);
             // Caps the header at 1 MiB before allocating, so a bogus length prefix cannot force a
             // huge buffer.
-            if (size > 1048576UL)
+            if (size > MaxSize)
             {
                 return new Result<StHeader, StDeserializationError>(StDeserializationError.HeaderTooLarge);
             }
@@ -36,10 +36,8 @@ public static class StDeserializer
             };
 
 
-            foreach (var (key, node) in jsonObject)
+            foreach (var (keyname, objnode) in jsonObject)
             {
-                string keyname = key;
-                JsonNode objnode = node;
                 // The metadata entry is skipped, so header.Metadata always stays empty.
                 if (keyname == "__metadata__")
                 {
@@ -80,12 +78,12 @@ public static class StDeserializer
         int bytesRead = 0;
         while (bytesRead < buffer.Length)
         {
-            int moar = await stream.ReadAsync(buffer.Slice(bytesRead, buffer.Length - bytesRead), ct);
-            if (moar == 0)
+            int read = await stream.ReadAsync(buffer.Slice(bytesRead, buffer.Length - bytesRead), ct);
+            if (read == 0)
             {
                 throw new EndOfStreamException();
             }
-            bytesRead += moar;
+            bytesRead += read;
         }
     }
 

@@ -45,11 +45,11 @@ public class StTensorDef
     /// </summary>
     public long CountParameters()
     {
-        long num = 1L;
-        foreach (int num2 in Shape)
+        long count = 1L;
+        foreach (int dimension in Shape)
         {
-            num *= (long)num2;
+            count *= dimension;
         }
-        return num;
+        return count;
     }
 }
