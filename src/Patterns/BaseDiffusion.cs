@@ -66,9 +66,9 @@ public abstract class BaseDiffusion : BasePattern, IApiInput
         // round down to multiples of 8
         dim = new Size(dim.Width - (dim.Width % ModuloResolution), dim.Height - (dim.Height % ModuloResolution));
         if (dim != image.Size()){
-            image.Mutate(i2 =>
+            image.Mutate(context =>
             {
-                i2.Resize(dim.Width, dim.Height, Sampler);
+                context.Resize(dim.Width, dim.Height, Sampler);
             });
         }
         return image;
@@ -112,7 +112,7 @@ public abstract class BaseDiffusion : BasePattern, IApiInput
         for (int steps = 2; steps <= 50; steps++)
         {
             var cost = CostFunctions.ComputeDiffusionUpscaleCost(w, h, steps, 1);
-            if (cost <= BaseDiffusion.TargetFreeCredits)
+            if (cost <= TargetFreeCredits)
             {
                 correctSteps = steps;
             }
@@ -176,6 +176,6 @@ public abstract class BaseDiffusion : BasePattern, IApiInput
             return null;
         }
 
-        return Math.Clamp(input.Value, MinResolution, MaxResolution) / 8 * 8;
+        return Math.Clamp(input.Value, MinResolution, MaxResolution) / ModuloResolution * ModuloResolution;
     }
 }
