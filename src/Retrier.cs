@@ -99,7 +99,7 @@ public class Retrier
                 // Ask the task for retrying.
                 var retry = task.ShouldRetryOnException(e);
 
-                Console.WriteLine($"Exception: retry={retry}, exception={e.GetType()?.Name} ({e?.Message})");
+                Console.WriteLine($"Exception: retry={retry}, exception={e.GetType().Name} ({e.Message})");
 
                 // Break flow and re-throw if the task should not retry.
                 if (retry == false)
@@ -150,9 +150,7 @@ public class Retrier
         var max = delay.TotalMilliseconds + range;
 
         // Sample from range.
-        var final = TimeSpan.FromMilliseconds(_random.NextDouble() * (max - min) + min);
-
-        return final;
+        return TimeSpan.FromMilliseconds(_random.NextDouble() * (max - min) + min);
     }
 
     /// <summary>

@@ -11,15 +11,13 @@ public static class StreamExt
     public static string ReadToString(this Stream self)
     {
         using var reader = new StreamReader(self);
-        var s = reader.ReadToEnd();
-        return s;
+        return reader.ReadToEnd();
     }
 
     public static async Task<string> ReadToStringAsync(this Stream self)
     {
         using var reader = new StreamReader(self);
-        var s = await reader.ReadToEndAsync();
-        return s;
+        return await reader.ReadToEndAsync();
     }
 
     /// <summary>

@@ -65,8 +65,8 @@ public static class UiUtils
         if (p.Id == "guidance")
         {
             // Guidance sliders always start at 1, whatever minimum the parameter declares.
-            ui.Range = ProcessGuidanceRange(ui?.Range);
-            ui.FreeRange = ProcessGuidanceRange(ui?.FreeRange);
+            ui.Range = ProcessGuidanceRange(ui.Range);
+            ui.FreeRange = ProcessGuidanceRange(ui.FreeRange);
             ui.Conf!["Step"] = "0.1";
         }
         
